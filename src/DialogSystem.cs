@@ -128,7 +128,7 @@ public class DialogSystem : MonoBehaviour {
 				string portrait_name = (RuntimeServices.ToBool(line["portrait"]) ? line["portrait"] : string.Empty) as string;
         // A line's "portrait" overrides the lookup by speaker name; "none" in either shows no
         // portrait.
-        portrait_to_display = GetPortrait(string.IsNullOrEmpty(portrait_name) ? speaker_name : portrait_name) as Texture;
+        portrait_to_display = GetPortrait(string.IsNullOrEmpty(portrait_name) ? speaker_name : portrait_name);
       }
 
       if (line.ContainsKey("choices")) {
@@ -152,7 +152,7 @@ public class DialogSystem : MonoBehaviour {
       string sound_name = (RuntimeServices.ToBool(line["sound"]) ? line["sound"] : string.Empty) as string;
       if (!string.IsNullOrEmpty(sound_name)) PlaySound(sound_name);
       // display an image if there is one
-      if (line.ContainsKey("image")) image_to_display = GetImage(line["image"]) as Texture;
+      if (line.ContainsKey("image")) image_to_display = GetImage(line["image"]);
       else image_to_display = null;
     	}
 
@@ -197,9 +197,9 @@ public class DialogSystem : MonoBehaviour {
 					}
 
 					// draw a button and if it ahs been clicked deal with it
-					if (GUI.Button(button_rect, (choice_hash as Hash)["text"] as string)) {
+					if (GUI.Button(button_rect, choice_hash["text"] as string)) {
 						// shut down the conversation if needed
-						if (RuntimeServices.ToBool((choice_hash as Hash)["end"])) {
+						if (RuntimeServices.ToBool(choice_hash["end"])) {
 							SetPaused(false);
 							showing = false;
 							// Pinning current_line to end_line stops Update from advancing into
@@ -208,7 +208,7 @@ public class DialogSystem : MonoBehaviour {
 						}
 
 						// should we move to a new line?
-						object jump_to = (choice_hash as Hash)["jump"];
+						object jump_to = choice_hash["jump"];
 						if (jump_to != null) {
             	current_line = FindLineWithLabel(jump_to as string);
 
@@ -239,7 +239,7 @@ public class DialogSystem : MonoBehaviour {
   public Texture GetPortrait(object name) {
     if(object.Equals(name, "none")) return null;
     foreach(Texture curr_texture in portraits) {
-      if (object.Equals((curr_texture as UnityEngine.Object).name, name))
+      if (object.Equals(curr_texture.name, name))
          return curr_texture;
     }
     if(warn_about_missing_portraits) Debug.LogWarning("Requested portrait '" + name + "' is missing.");
@@ -248,7 +248,7 @@ public class DialogSystem : MonoBehaviour {
 
 	public Texture GetImage(object name) {
 		foreach (Texture current_texture in images) {
-			if (object.Equals((current_texture as UnityEngine.Object).name, name)) return current_texture;
+			if (object.Equals(current_texture.name, name)) return current_texture;
 		}
     Debug.LogWarning("Requested image '" + name + "' is missing.");
 		return null; // couldn't find a matching texture
@@ -256,7 +256,7 @@ public class DialogSystem : MonoBehaviour {
 
   public void PlaySound(object name) {
     foreach(AudioClip audio_clip in sound_effects) {
-      if (object.Equals((audio_clip as UnityEngine.Object).name, name)) {
+      if (object.Equals(audio_clip.name, name)) {
         audio.PlayOneShot(audio_clip, 1.0F);
         return;
       }

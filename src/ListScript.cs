@@ -25,7 +25,7 @@ public class ListScript : MonoBehaviour {
 		lines.Add(text);
 		// Dropping the oldest line keeps exactly max_lines entries, so the newest text is always
 		// last.
-		if(lines.Count>max_lines) lines=(List)lines.GetRange(1);
+		if(lines.Count>max_lines) lines=lines.GetRange(1);
 		// A large y offset scrolls to the bottom; the scroll view clamps it to the content height.
 		scroll_position.y=1000; //Since we can't reasonably expect the scroll bar to be taller than this thing.
 	}
