@@ -143,7 +143,7 @@ public class DialogSystem : MonoBehaviour {
 
       // "function" holds a method name and one argument, sent to every component on this
       // GameObject.
-      List function_call = (lines[current_line] as Hash)["function"] as List;
+      List function_call = line["function"] as List;
       //Call an arbitrary function relevant to this dialog event.
       if( function_call != null )
         gameObject.SendMessage(function_call[0] as string, function_call[1]);
@@ -297,8 +297,7 @@ public class DialogSystem : MonoBehaviour {
     string name = name_and_amount[0] as string;
     int amount = (int) name_and_amount[1];
 
-    object tmp = RuntimeServices.ToBool(inventory[name]) ? inventory[name] : 0;
-    int current_amount = (int)tmp;
+    int current_amount = (int)(RuntimeServices.ToBool(inventory[name]) ? inventory[name] : 0);
     inventory[name] = current_amount + amount;
 
     money_counter.text = "Uranium Pieces: " + (RuntimeServices.ToBool(inventory["money"]) ? inventory["money"] : 0);
@@ -311,8 +310,7 @@ public class DialogSystem : MonoBehaviour {
     string name = name_and_amount[0] as string;
     int amount = (int)name_and_amount[1];
 
-    object tmp = RuntimeServices.ToBool(inventory[name]) ? inventory[name] : 0;
-    int current_amount = (int)tmp;
+    int current_amount = (int)(RuntimeServices.ToBool(inventory[name]) ? inventory[name] : 0);
     last_condition_checked_was_true = (current_amount >= amount);
   }
 
